@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.dll (the engine is not rebuilt): objects, components and the
 // transform hierarchy that the game's scripts use. Runtime.cs runs them.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -9,7 +10,14 @@ namespace UnityEngine
         static int lastId;
         internal int id = ++lastId;
         internal bool destroyed;
-        public string name;
+        string objectName;
+
+        /// <summary>A component has its object's name.</summary>
+        public string name
+        {
+            get => this is Component c ? c.gameObject.name : objectName;
+            set => objectName = value;
+        }
 
         // A destroyed object counts as null, as in Unity.
         public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || (IsNull(a) && IsNull(b));
@@ -67,12 +75,15 @@ namespace UnityEngine
             return default;
         }
 
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+
         /// <summary>A RectTransform replaces the Transform; add it before the object gets a parent or children.</summary>
         public T AddComponent<T>() where T : Component, new()
         {
-            var c = new T { gameObject = this, name = name };
-            if (c is Transform t && transform != null) components[0] = transform = t;
+            var c = new T { gameObject = this };
+            if (c is Transform t && transform != null) components[0] = t;
             else components.Add(c);
+            if (c is Transform first) transform = first;
             if (!prefab && activeInHierarchy) Runtime.Awaken(c);
             return c;
         }
