@@ -154,6 +154,9 @@ public class AllCellsManager : MonoBehaviour {
                 {
                     PCD.ChargeOfTheInstrument -= 1;
                     TempSCC.Fertilize = true;
+
+                    if (Tutorial)
+                        TM.Fertilize();
                 }
             }
             else if (PCD.typeOfInstrument == PseudoCollisionDetector.TypeOfInstrument.harvester)

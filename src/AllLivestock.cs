@@ -49,10 +49,10 @@ public class AllLivestock : MonoBehaviour
         // this long.
         ResourceProductionTimers = new float[ResourceProdCD.Length];
 
-        // A missing PlayerPrefs key reads as 0, making that animal free.
+        // A missing PlayerPrefs key keeps the inspector's price.
         for(int i = 0; i < 4; i++)
         {
-            CostOfLivestock[i] = PlayerPrefs.GetInt("costOfLivestock " + i);
+            CostOfLivestock[i] = PlayerPrefs.GetInt("costOfLivestock " + i, (int)CostOfLivestock[i]);
             textCostOfLiveStock[i].text = CostOfLivestock[i].ToString();
         }
 

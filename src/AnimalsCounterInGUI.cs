@@ -15,4 +15,9 @@ public class AnimalsCounterInGUI : MonoBehaviour
         txt = GetComponent<Text>();
     }
 
+    void Update ()
+    {
+        txt.text = AllLivestock.instance.LivestockAmount[animalIndex].ToString();
+    }
+
 }

@@ -156,8 +156,9 @@ public class Shop : MonoBehaviour {
                     MyText.text = SellCost[EnumToIndex(GM.Curr_PCD.typeOfSeed)]+ "/kg";
 
                     // CulturesIcons and GUI_ResourceSprites both need an entry at every dense
-                    // index. This icon is set here but left switched off from the loop above.
+                    // index. The icon of the carried good is set and switched back on.
                     CulturesIcons[EnumToIndex(GM.Curr_PCD.typeOfSeed)].GetComponent<Image>().sprite = GM.GUI_ResourceSprites[EnumToIndex(GM.Curr_PCD.typeOfSeed)];
+                    CulturesIcons[EnumToIndex(GM.Curr_PCD.typeOfSeed)].SetActive(true);
 
                 }
             } else MyText.text = "Shop";

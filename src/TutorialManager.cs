@@ -136,7 +136,7 @@ public class TutorialManager : MonoBehaviour {
                 // -10 forces a text refresh even when Progress ends up equal to its old value.
                 ProgressOld = -10;
                 TutorialProgress++;
-                // Each step N opens panel N once it is done, which describes step N+1.
+                // Each step N opens panel N+1 once it is done, the panel of the step that follows.
                 GUI_panels_tutorials[1].SetActive(true);
                 Progress = 0;
                 Time.timeScale = 0;
@@ -150,7 +150,7 @@ public class TutorialManager : MonoBehaviour {
         {
             ProgressOld = -10;
             TutorialProgress++;
-            GUI_panels_tutorials[2].SetActive(true);
+            GUI_panels_tutorials[3].SetActive(true);
             Time.timeScale = 0;
         }
     }
@@ -182,7 +182,7 @@ public class TutorialManager : MonoBehaviour {
             {
                 ProgressOld = -10;
                 TutorialProgress++;
-                GUI_panels_tutorials[3].SetActive(true);
+                GUI_panels_tutorials[2].SetActive(true);
                 Time.timeScale = 0;
                 Progress = 0;
             }
