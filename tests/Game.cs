@@ -35,6 +35,13 @@ public abstract class Game
     protected static GameManager GM => Find<GameManager>("GameManager");
     protected static AllCellsManager ACM => Find<AllCellsManager>("GameManager");
 
+    /// <summary>Places the current vehicle on shop k and runs a frame, so the shop's button shows.</summary>
+    protected static void AtShop(int k)
+    {
+        GM.CurrentVehicle.transform.position = GM.Shops[k].transform.position;
+        Frames(1);
+    }
+
     /// <summary>A new farm, past the first frame, with time running and the first tutorial panel closed.</summary>
     protected static void NewFarm()
     {
