@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics engine: box colliders as world axis-aligned boxes that send trigger
 // and collision messages, and hinge joints that carry a connected instrument. Velocity is stored only.
+using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -56,9 +56,23 @@ namespace UnityEngine
 
     static class Physics
     {
+        struct Box
+        {
+            public float maxX, minY, maxY, minZ, maxZ;
+            public BoxCollider c;
+        }
+
         internal static List<Component> bodies = new List<Component>();
         static HashSet<long> touching = new HashSet<long>(), now = new HashSet<long>();
         static Dictionary<int, BoxCollider> byId = new Dictionary<int, BoxCollider>();
+        static Box[] boxes = new Box[64];
+        static float[] minX = new float[64];
+
+        internal static void Add(Component c)
+        {
+            bodies.Add(c);
+            if (c is BoxCollider box) byId[c.id] = box;
+        }
 
         internal static void Clear()
         {
@@ -70,38 +84,48 @@ namespace UnityEngine
         /// <summary>Joints first, then sort and sweep along x for pairs that start or stop overlapping.</summary>
         internal static void Step()
         {
-            foreach (var joint in bodies.OfType<HingeJoint>())
-                if (Runtime.Live(joint)) joint.Follow();
-
-            var boxes = new List<(float minX, float maxX, Vector3 min, Vector3 max, BoxCollider c)>();
-            foreach (var c in bodies.OfType<BoxCollider>())
-                if (Runtime.Live(c))
+            int n = 0;
+            foreach (var body in bodies)
+                if (Runtime.Live(body))
                 {
-                    var mid = c.transform.position + c.center;
-                    var half = c.size / 2;
-                    boxes.Add((mid.x - half.x, mid.x + half.x, mid - half, mid + half, c));
-                    byId[c.id] = c;
+                    if (body is HingeJoint joint) joint.Follow();
+                    else if (body is BoxCollider c)
+                    {
+                        if (n == boxes.Length)
+                        {
+                            Array.Resize(ref boxes, n * 2);
+                            Array.Resize(ref minX, n * 2);
+                        }
+                        var mid = c.transform.position + c.center;
+                        var half = c.size / 2;
+                        minX[n] = mid.x - half.x;
+                        boxes[n++] = new Box { maxX = mid.x + half.x, minY = mid.y - half.y, maxY = mid.y + half.y, minZ = mid.z - half.z, maxZ = mid.z + half.z, c = c };
+                    }
                 }
-            boxes.Sort((a, b) => a.minX.CompareTo(b.minX));
+            Array.Sort(minX, boxes, 0, n);
 
             now.Clear();
-            for (int i = 0; i < boxes.Count; i++)
-                for (int j = i + 1; j < boxes.Count && boxes[j].minX < boxes[i].maxX; j++)
+            for (int i = 0; i < n; i++)
+            {
+                ref var a = ref boxes[i];
+                for (int j = i + 1; j < n && minX[j] < a.maxX; j++)
                 {
-                    var (a, b) = (boxes[i], boxes[j]);
-                    if (a.min.y >= b.max.y || b.min.y >= a.max.y || a.min.z >= b.max.z || b.min.z >= a.max.z) continue;
-                    long key = a.c.id < b.c.id ? (long)a.c.id << 32 | (uint)b.c.id : (long)b.c.id << 32 | (uint)a.c.id;
+                    ref var b = ref boxes[j];
+                    if (a.minZ >= b.maxZ || b.minZ >= a.maxZ || a.minY >= b.maxY || b.minY >= a.maxY) continue;
+                    int ida = a.c.id, idb = b.c.id;
+                    long key = ida < idb ? (long)ida << 32 | (uint)idb : (long)idb << 32 | (uint)ida;
                     now.Add(key);
                     if (touching.Contains(key)) continue;
                     string message = a.c.isTrigger || b.c.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter";
                     Runtime.SendAll(a.c.gameObject, message, b.c);
                     Runtime.SendAll(b.c.gameObject, message, a.c);
                 }
+            }
 
             foreach (var key in touching)
                 if (!now.Contains(key))
                 {
-                    var (a, b) = (byId[(int)(key >> 32)], byId[(int)key]);
+                    BoxCollider a = byId[(int)(key >> 32)], b = byId[(int)key];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     Runtime.SendAll(a.gameObject, "OnTriggerExit", b);
                     Runtime.SendAll(b.gameObject, "OnTriggerExit", a);
