@@ -1,6 +1,6 @@
 // Stand-in for the Realistic Car Controller asset (vehicle physics is not rebuilt): the enabled
-// vehicle drives from the on-screen controls named Gas, Brake, Left and Right, and burns fuel
-// through GameManager while its throttle is not zero.
+// vehicle burns fuel through GameManager while its throttle is not zero and, unless out of fuel,
+// drives from the on-screen controls named Gas, Brake, Left and Right.
 using System;
 using UnityEngine;
 
@@ -29,18 +29,19 @@ public class RCCCarControllerV2 : MonoBehaviour
         return go == null ? 0 : go.GetComponent<RCCUIController>().input;
     }
 
-    /// <summary>Moves along forward at (gas - brake) x maxspeed km/h and turns by right - left, 90 degrees a second.</summary>
+    /// <summary>Burns fuel while the throttle is not zero; unless out of fuel, moves along forward at
+    /// (gas - brake) x maxspeed km/h and turns by right - left, 90 degrees a second.</summary>
     void FixedUpdate()
     {
+        float throttle = Control("Gas") - Control("Brake");
+        if (throttle != 0)
+            GameManager.Instance.FuelConsumption(Math.Abs(throttle));
         if (OutOfFuel)
             return;
-        float throttle = Control("Gas") - Control("Brake");
         float distance = throttle * maxspeed / 3.6f * Time.deltaTime;
         transform.rotation = transform.rotation * Quaternion.Euler(0, (Control("Right") - Control("Left")) * 90 * Time.deltaTime, 0);
         transform.position = transform.position + transform.forward * distance;
         RearLeftWheelTransform.localRotation = RearLeftWheelTransform.localRotation * Quaternion.Euler(distance * 100, 0, 0);
-        if (throttle != 0)
-            GameManager.Instance.FuelConsumption(Math.Abs(throttle));
     }
 }
 
