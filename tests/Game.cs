@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class Game
+public abstract class Game : IDisposable
 {
     protected readonly string data = Directory.CreateTempSubdirectory("farm").FullName;
     protected string Books => Path.Combine(data, "cloud");
@@ -18,6 +18,8 @@ public abstract class Game
         Environment.SetEnvironmentVariable("CLOUD_BOOKS_PATH", Books);
         Scenes.Register();
     }
+
+    public void Dispose() => Directory.Delete(data, true);
 
     protected static string Run(string commands)
     {
