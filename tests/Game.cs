@@ -34,6 +34,7 @@ public abstract class Game : IDisposable
     }
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+    protected static bool Shown(string name) => GameObject.Find(name) != null;
     protected static GameManager GM => Find<GameManager>("GameManager");
     protected static AllCellsManager ACM => Find<AllCellsManager>("GameManager");
 

@@ -11,7 +11,6 @@ public class MenuAndSaveTests : Game
 {
     static void Menu() { Runtime.Start(0); Frames(1); }
     static GameObject Obj(string name) => Runtime.Objects.Last(go => go.name == name);
-    static bool Has(string name) => GameObject.Find(name) != null;
     static bool On(string name) => Obj(name).activeSelf;
     static TutorialManager TM => Find<TutorialManager>("GameManager");
     static string Txt(string name) => Obj(name).GetComponent<Text>().text;
@@ -42,7 +41,7 @@ public class MenuAndSaveTests : Game
         Assert.Equal((true, false), (On("LoadGame"), On("LoadingWindow")));
         Assert.Equal(new[] { 1038, 33, 54, 7 }, new[] { "shopCost 38", "ResourceCost 23", "costOfLivestock 4", "amazon" }.Select(k => PlayerPrefs.GetInt(k, -1)));
         Run("click LoadGame\nframes 1");
-        Assert.Equal((true, false), (Has("MenuManager"), PlayerPrefs.HasKey("LoadGame")));
+        Assert.Equal((true, false), (Shown("MenuManager"), PlayerPrefs.HasKey("LoadGame")));
     }
 
     [Fact]
@@ -50,14 +49,14 @@ public class MenuAndSaveTests : Game
     {
         Menu();
         Run("click NewGame\nframes 1");
-        Assert.True(Has("GameManager"));
+        Assert.True(Shown("GameManager"));
         GM.money = 5;
         ACM.Save();
         PlayerPrefs.SetInt("LoadGame", 1);
         Menu();
         Run("click NewGame\nframes 1");
         Assert.Equal((false, true), (On("LoadGame"), On("NewGameWindow")));
-        Assert.False(Has("GameManager"));
+        Assert.False(Shown("GameManager"));
         Run("click NewGameNo");
         Assert.False(On("NewGameWindow"));
         Run("click NewGame");
@@ -85,7 +84,7 @@ public class MenuAndSaveTests : Game
         PlayerPrefs.SetInt("costOfLivestock 1", 250);
         NewFarm();
         Assert.Equal(153 * 168, ACM._singleCellContr.Cast<SingleCellController>().Count(c => c != null));
-        Assert.True(Has("Terrain"));
+        Assert.True(Shown("Terrain"));
         Assert.Equal(new[] { 0, 28, 36, 32, 6, 20, 24 }, GM.Vehicles.Concat(GM.Instruments).Select(v => v.GetComponent<WherIsMyConnectionPoint>().IndexOfVehiclePrefab));
         Assert.Equal("20000", Txt("Money"));
         Assert.Equal((7, 3), (GM.Shops[3].ResourceCost, GM.Shops[4].ResourceCost));
@@ -130,7 +129,7 @@ public class MenuAndSaveTests : Game
     {
         NewFarm();
         Assert.Contains("Ad interval stopped: interval", Output(() => Run("click BackToMenu\nframes 1")));
-        Assert.Equal((true, false), (Has("MenuManager"), Has("GameManager")));
+        Assert.Equal((true, false), (Shown("MenuManager"), Shown("GameManager")));
     }
 
     [Fact]

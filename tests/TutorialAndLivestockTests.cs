@@ -5,7 +5,6 @@ using Xunit;
 
 public class TutorialAndLivestockTests : Game
 {
-    static bool Shown(string name) => GameObject.Find(name) != null;
     static bool NoMoney => Find<NoMoneyWindow>("NoMoneyWindow").panel.activeSelf;
 
     [Fact]
