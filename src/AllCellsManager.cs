@@ -386,6 +386,11 @@ public class AllCellsManager : MonoBehaviour {
         }
 
         data.money = GM.money;
+        PlayerPrefs.SetInt("money", (int)GM.money);
+
+        AllLivestock AL = FindObjectOfType<AllLivestock>();
+        data.livestock = AL.LivestockAmount;
+        data.hintsLivestock = AL.ShowedHint;
 
         data.Progress = TM.Progress;
         data.TutorialProgress = TM.TutorialProgress;
@@ -503,6 +508,11 @@ public class AllCellsManager : MonoBehaviour {
                 GM.GranariesWithResourceAmount[i].ResourseAmount = data.GranariesResourceAmount[i];
                 GM.GranariesWithResourceAmount[i].UpdateText();
             }
+
+            AllLivestock AL = FindObjectOfType<AllLivestock>();
+            AL.LivestockAmount = data.livestock;
+            AL.ShowedHint = data.hintsLivestock;
+            AL.UpdateAnimalsModels();
 
             TM.Progress = data.Progress;
             TM.TutorialProgress = data.TutorialProgress;

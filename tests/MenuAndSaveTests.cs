@@ -72,6 +72,7 @@ public class MenuAndSaveTests : Game
         GM.money = 777;
         ACM.Save();
         Menu();
+        Assert.Equal("777", Txt("Money"));
         Run("click LoadGame\nframes 1");
         Assert.Equal((1, 777f, "777"), (PlayerPrefs.GetInt("LoadGame"), GM.money, Txt("Money")));
     }
@@ -221,6 +222,7 @@ public class MenuAndSaveTests : Game
         (GM.Shops[10].ResourseAmount, GM.Shops[14].ResourseAmount, GM.Shops[21].ResourseAmount) = (123, 5, 6);
         GM.money = 4321;
         (TM.TutorialProgress, TM.Progress) = (3, 17);
+        Run("click BuyAnimal1\nclick AnimalHintOk\nclick BuyAnimal1");
         ACM.Save();
         PlayerPrefs.SetInt("LoadGame", 1);
         Runtime.Start(1);
@@ -234,6 +236,10 @@ public class MenuAndSaveTests : Game
         Assert.Equal((42f, 700f, 350f), (combine.GetComponent<WherIsMyConnectionPoint>().Fuel, combine.transform.position.x, combine.transform.position.z));
         Assert.Equal(90f, combine.transform.eulerAngles.y, 3);
         Assert.Equal(new[] { "123", "5", "6" }, new[] { 10, 14, 21 }.Select(k => GM.Shops[k].MyText.text));
-        Assert.Equal((4321f, 3, 17), (GM.money, TM.TutorialProgress, TM.Progress));
+        Assert.Equal((3921f, 3, 17), (GM.money, TM.TutorialProgress, TM.Progress));
+        var stock = Find<AllLivestock>("AllLivestock");
+        Assert.Equal((2, true, false), (stock.LivestockAmount[1], On("Sheep1"), On("Sheep2")));
+        Run("click BuyAnimal1");
+        Assert.Equal((3, false), (stock.LivestockAmount[1], Shown("AnimalHint")));
     }
 }
