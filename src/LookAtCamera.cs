@@ -27,7 +27,7 @@ public class LookAtCamera : MonoBehaviour {
         else
         {
             canv.enabled = true;
-            MyTransform.LookAt(cam.position);
+            MyTransform.LookAt(MyTransform.position * 2 - cam.position);
         }
     }
 

@@ -265,7 +265,8 @@ public class FieldTests : Game
         var cam = Camera.main.transform.position;
         var label = Find<Canvas>("Label");
         Assert.True(label.enabled);
-        Faces(label.transform, cam);
+        // a canvas reads from behind its forward, so the label's forward points away from the camera
+        Faces(label.transform, label.transform.position * 2 - cam);
         Faces(GM.Shops[0].PseudoCanvas, cam);
         Hitch("Trailer24");
         Run("hold Gas 1\nframes 10\nhold Gas 0\nframes 1");
