@@ -939,12 +939,13 @@ public class GameManager : MonoBehaviour {
 				
 				oldTypeOfInstr = Curr_PCD.typeOfInstrument;
 			}
-			if(OldCharge != Curr_PCD.ChargeOfTheInstrument)
+			if(OldCharge != Curr_PCD.ChargeOfTheInstrument || OldMaxCapa != Curr_PCD.MaxCapacity)
 			{
 				GUI_ResourceText.text = (int)Curr_PCD.ChargeOfTheInstrument + "/" + Curr_PCD.MaxCapacity;
 				GUI_ResourceBar.GetComponent<Image>().fillAmount = Curr_PCD.ChargeOfTheInstrument / Curr_PCD.MaxCapacity;
 				
 				OldCharge = Curr_PCD.ChargeOfTheInstrument;
+				OldMaxCapa = Curr_PCD.MaxCapacity;
 			}
 		}
 	}
