@@ -97,7 +97,7 @@ public class AllCellsManager : MonoBehaviour {
         int x = Mathf.RoundToInt( (posit.x-X_offset)/CellSize);
         int y = Mathf.RoundToInt( (posit.z - Y_offset) / CellSize);
         
-        if (x > 0 && x < MaxX && y > 0 && y < MaxZ)
+        if (x >= 0 && x < MaxX && y >= 0 && y < MaxZ)
         {
             TempSCC = _singleCellContr[x,y];
 
