@@ -175,6 +175,7 @@ public class AllCellsManager : MonoBehaviour {
                         TempSCC.GroundRenderer.enabled = false;
                         TempSCC.Wet = false;
                         TempSCC.Plugged = false;
+                        TempSCC.Fertilize = false;
 
                         PCD.ChargeOfTheInstrument += TempSCC.GrowProgress;
                         TempSCC.GrowProgress = 0;
