@@ -418,8 +418,15 @@ public class AllCellsManager : MonoBehaviour {
         {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/playerInfo.dat", FileMode.Open);
-            SavedData data = (SavedData)bf.Deserialize(file);
-            file.Close();
+            SavedData data;
+            try
+            {
+                data = (SavedData)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             GM.money = data.money;
             GM.UpdateMoney();
