@@ -28,7 +28,7 @@ public class Shop : MonoBehaviour {
     /// <summary>
     /// Prices drift at most once every 300 seconds of game time.
     /// </summary>
-    float ChangeInterval = 3 * 100.0f;
+    float ChangeInterval = 300f;
     public int[] SellCost;                           // 0 - nothing, wheat, rye, buck, carrot, wool, eggs, milking, meats, water, fertilizer
     /// <summary>
     /// The min and max tables are indexed like SellCost and need at least as many entries as
@@ -103,7 +103,7 @@ public class Shop : MonoBehaviour {
         for (int i = 0; i < SellCost.Length; i++)
         {
             // The integer Range excludes the maximum, so the starting wheat price is 30 to 59.
-            SellCost[i] = UnityEngine.Random.Range(SellMinCost[i], SellMaxCost[i]);
+            SellCost[i] = Random.Range(SellMinCost[i], SellMaxCost[i]);
         }
         UpdateText();
     }
@@ -126,7 +126,7 @@ public class Shop : MonoBehaviour {
                 // its minimum is above 0.
                 SellCost[i] = (int)Mathf.Clamp(SellCost[i] + SellCost[i] * Random.Range(-amount, amount), SellMinCost[i], SellMaxCost[i]);
             }
-            TimerToChangeCosts = (Time.time + ChangeInterval);
+            TimerToChangeCosts = Time.time + ChangeInterval;
 
             UpdateText();
         }
