@@ -736,18 +736,18 @@ public class GameManager : MonoBehaviour {
 			if((MaxAmount - CurrentAmount)*CostPerUnit <= money)
 			{
 				HowMuchStuffAfterShop = MaxAmount;
-				TotalCost_txt.text = string.Empty + ((MaxAmount - CurrentAmount) * CostPerUnit);
+				TotalCost_txt.text = ((MaxAmount - CurrentAmount) * CostPerUnit).ToString();
 			}
 			else
 			{
 				// When money is short, the purchase spends all of it, so the whole balance is
 				// shown as the cost.
-				TotalCost_txt.text = string.Empty + (money);
+				TotalCost_txt.text = money.ToString();
 			}
 		}
 		else
 		{
-			TotalCost_txt.text = string.Empty + (CurrentAmount * CostPerUnit);
+			TotalCost_txt.text = (CurrentAmount * CostPerUnit).ToString();
 		}
 	}
 	

@@ -24,9 +24,9 @@ public class GrainMarket : MonoBehaviour {
         // prices, indices 1 to 8; each Text array needs at least eight entries.
         for (int i = 0; i < 8; i++)
         {
-            NorthVillage[i].text = string.Empty + GM.Shops[2].SellCost[i + 1];
-            SouthVillage[i].text = string.Empty + GM.Shops[1].SellCost[i + 1];
-            WestVillage[i].text = string.Empty + GM.Shops[0].SellCost[i + 1];
+            NorthVillage[i].text = GM.Shops[2].SellCost[i + 1].ToString();
+            SouthVillage[i].text = GM.Shops[1].SellCost[i + 1].ToString();
+            WestVillage[i].text = GM.Shops[0].SellCost[i + 1].ToString();
 
         }
 
