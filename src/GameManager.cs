@@ -115,8 +115,8 @@ public class GameManager : MonoBehaviour {
 	
 	void Awake()
 	{
-		// If no control scheme has been saved yet, the default is 2 (Arrows).
-		controlType = (ControlType)PlayerPrefs.GetInt("controltype",2);
+		// If no control scheme has been saved yet, the default is Arrows.
+		controlType = (ControlType)PlayerPrefs.GetInt("controltype",(int)ControlType.Arrows);
 		for(int i = 0;i<Shops.Length;i++)
 		{
 			// Prices are stored per shop index. Reordering the Shops array in the scene makes each
@@ -356,13 +356,12 @@ public class GameManager : MonoBehaviour {
 	}
 	void LoadTruck(float CurrentAmount, float MaxAmount)
 	{
-		// a is the free space left in the trailer.
-		float a = MaxAmount - CurrentAmount;
+		float freeSpace = MaxAmount - CurrentAmount;
 		
 		// If the stock is smaller than the free space, the trailer takes everything and the stock
 		// drops to zero. For example, capacity 50 with 10 loaded and 30 in stock gives 40 loaded
 		// and 0 in stock. Otherwise the trailer is filled and only the free space is deducted.
-		if(a > Shops[CurrentShop].ResourseAmount)
+		if(freeSpace > Shops[CurrentShop].ResourseAmount)
 		{
 			HowMuchStuffAfterShop = CurrentAmount + Shops[CurrentShop].ResourseAmount;
 			Shops[CurrentShop].ResourseAmount = 0;
@@ -370,7 +369,7 @@ public class GameManager : MonoBehaviour {
 		else
 		{
 			HowMuchStuffAfterShop = MaxAmount;
-			Shops[CurrentShop].ResourseAmount -= a;
+			Shops[CurrentShop].ResourseAmount -= freeSpace;
 		}
 	}
 
@@ -857,14 +856,10 @@ public class GameManager : MonoBehaviour {
 		
 		CheckShopAvailability();
 
-		if(true)
-		{
-			
-			CheckSpeedIfCanWorkOnFields();
-			ResourceBarUpdate();
+		CheckSpeedIfCanWorkOnFields();
+		ResourceBarUpdate();
 
-			CheckPlugAvailability();
-		}
+		CheckPlugAvailability();
 	}
 
 	public void ResourceBarUpdate()
