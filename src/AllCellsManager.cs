@@ -240,7 +240,7 @@ public class AllCellsManager : MonoBehaviour {
         float deltaT = Time.deltaTime*0.3f;
         Vector3 GrownUp = Vector3.up * deltaT;
 
-        for (int i = FieldCur_x; i < Mathf.Min(MaxX, FieldCur_x + FieldSdvig_x); i++)
+        for (int i = FieldCur_x; i < Mathf.Min(MaxX, FieldCur_x + FieldShift_x); i++)
         {
             for (int j = 0; j < MaxZ; j++)
             {
@@ -274,7 +274,7 @@ public class AllCellsManager : MonoBehaviour {
             }
         }
 
-        FieldCur_x += FieldSdvig_x;
+        FieldCur_x += FieldShift_x;
 
         if (FieldCur_x > MaxX)
         {
@@ -372,10 +372,10 @@ public class AllCellsManager : MonoBehaviour {
             WherIsMyConnectionPoint w_i = ch_GO.GetComponent<WherIsMyConnectionPoint>();
             data.vehs[i] = new VehicleToSave(w_i.IndexOfVehiclePrefab, (int)w_i.PCD.typeOfSeed, w_i.PCD.ChargeOfTheInstrument, w_i.Fuel, ch_GO.transform.position, new Vector4(ch_GO.transform.rotation.x, ch_GO.transform.rotation.y, ch_GO.transform.rotation.z, ch_GO.transform.rotation.w));
         }
-        int sdv = GM.Vehicles.Count;
-        for (var i = sdv; i < MaximumAvailableVehicles; i++)
+        int firstInstrument = GM.Vehicles.Count;
+        for (var i = firstInstrument; i < MaximumAvailableVehicles; i++)
         {
-            GameObject ch_GO = GM.Instruments[i - sdv];
+            GameObject ch_GO = GM.Instruments[i - firstInstrument];
             WherIsMyConnectionPoint w_i = ch_GO.GetComponent<WherIsMyConnectionPoint>();
             data.vehs[i] = new VehicleToSave(w_i.IndexOfVehiclePrefab, (int)w_i.PCD.typeOfSeed, w_i.PCD.ChargeOfTheInstrument, w_i.Fuel, ch_GO.transform.position, new Vector4(ch_GO.transform.rotation.x, ch_GO.transform.rotation.y, ch_GO.transform.rotation.z, ch_GO.transform.rotation.w));
         }
@@ -440,7 +440,7 @@ public class AllCellsManager : MonoBehaviour {
                     _singleCellContr[i, j].Fertilize = data.cells[i, j].Fertilize;
                     _singleCellContr[i, j].Seed = (Shop.ResourceType)data.cells[i, j].Seed;
                     _singleCellContr[i, j].GrowProgress = data.cells[i, j].GrowProgress;
-                    if ((int)_singleCellContr[i, j].Seed > 0)
+                    if (_singleCellContr[i, j].Seed != Shop.ResourceType.NA)
                     {
                         CurrentCulture(_singleCellContr[i, j]).localScale = new Vector3(1, _singleCellContr[i, j].GrowProgress, 1);                        
                         SetCultureRenderer(_singleCellContr[i, j]);
@@ -529,7 +529,7 @@ public class AllCellsManager : MonoBehaviour {
         }
     }
 
-    int FieldSdvig_x = 1;
+    int FieldShift_x = 1;
     int MaximumAvailableVehicles = 10;
 }
 [System.Serializable]
