@@ -95,13 +95,13 @@ public class MenuManager : MonoBehaviour {
     {
         // Replies for other sheet ids are ignored; on failure the values already in PlayerPrefs
         // stay as they are.
-        if (success && id == this.cloudBalanceId)
+        if (success && id == cloudBalanceId)
         {
-            if (LANRIDORCloud.HasSheet(this.cloudBalanceId, "balance"))
+            if (LANRIDORCloud.HasSheet(cloudBalanceId, "balance"))
             {
                 
 
-                BalanceCloud[] balanceArray = LANRIDORCloud.ReadSheet<BalanceCloud>(this.cloudBalanceId, "balance");
+                BalanceCloud[] balanceArray = LANRIDORCloud.ReadSheet<BalanceCloud>(cloudBalanceId, "balance");
                 Debug.Log("<b><color=blue>Таблица balance загружена</color></b>");
 
                 LoadDataBalance(balanceArray);
