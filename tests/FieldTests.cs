@@ -32,7 +32,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F3_PlugHitchesAndUnhitches()
+    public void PlugHitchesAndUnhitches()
     {
         NewFarm();
         Assert.Contains("[Plug]", Screen);
@@ -88,7 +88,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F4_PlowWaterSowFertilizeAndHarvestCellByCell()
+    public void PlowWaterSowFertilizeAndHarvestCellByCell()
     {
         NewFarm();
         Run("click Plug\nhold Gas 1\nframes 25\nhold Gas 0\nframes 1");
@@ -145,7 +145,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F5_WetSownCellsGrowColumnByColumnFasterFertilized()
+    public void WetSownCellsGrowColumnByColumnFasterFertilized()
     {
         NewFarm();
         var cs = new[] { C(1, 5), C(1, 6), C(2, 5), C(1, 7) };
@@ -169,7 +169,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F8_NextPreviousVehicleWrapAndPark()
+    public void NextPreviousVehicleWrapAndPark()
     {
         NewFarm();
         var tractor = Car;
@@ -188,7 +188,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F9_PedalsDriveBurnFuelThenExpensiveFuel()
+    public void PedalsDriveBurnFuelThenExpensiveFuel()
     {
         NewFarm();
         Run("hold Gas 1\nframes 30");
@@ -227,7 +227,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F17_ResourceBarShowsChargeNotForPlow()
+    public void ResourceBarShowsChargeNotForPlow()
     {
         NewFarm();
         Assert.DoesNotContain("ResourceText", Screen);
@@ -243,7 +243,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F19_MapArrowFollowsPositionAndHeading()
+    public void MapArrowFollowsPositionAndHeading()
     {
         NewFarm();
         Pos = V(554.78f, 329);
@@ -258,7 +258,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F20_LabelsFaceCameraWheelsTurnTrailerHitPushes()
+    public void LabelsFaceCameraWheelsTurnTrailerHitPushes()
     {
         NewFarm();
         Frames(2);
@@ -281,7 +281,7 @@ public class FieldTests : Game
     }
 
     [Fact]
-    public void F22_SoilClaimedByFieldShowsGroundAndWheat()
+    public void SoilClaimedByFieldShowsGroundAndWheat()
     {
         NewFarm();
         Run("key U\nframes 3");

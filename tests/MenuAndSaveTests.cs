@@ -32,7 +32,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void M1_MenuShowsMoneyGreysLoadAndCopiesBalance()
+    public void MenuShowsMoneyGreysLoadAndCopiesBalance()
     {
         PlayerPrefs.SetInt("money", 1234);
         WriteBook();
@@ -45,7 +45,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void M2_NewGameConfirmsOnlyWhenASaveExists()
+    public void NewGameConfirmsOnlyWhenASaveExists()
     {
         Menu();
         Run("click NewGame\nframes 1");
@@ -66,7 +66,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void M3_LoadGameStartsTheSavedFarm()
+    public void LoadGameStartsTheSavedFarm()
     {
         NewFarm();
         GM.money = 777;
@@ -78,7 +78,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F1_NewFarmBuildsGridVehiclesMoneyAndPrices()
+    public void NewFarmBuildsGridVehiclesMoneyAndPrices()
     {
         PlayerPrefs.SetInt("ResourceCost 3", 7);
         PlayerPrefs.SetInt("shopCost 0", 4321);
@@ -95,7 +95,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F2_AutosavesEveryMinuteAndLoadButtonReloads()
+    public void AutosavesEveryMinuteAndLoadButtonReloads()
     {
         NewFarm();
         var file = Path.Combine(data, "playerInfo.dat");
@@ -112,7 +112,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F10_PauseResumeAndSuperFastTime()
+    public void PauseResumeAndSuperFastTime()
     {
         NewFarm();
         Run("click Pause");
@@ -126,7 +126,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F11_BackToMenuStopsTheAdInterval()
+    public void BackToMenuStopsTheAdInterval()
     {
         NewFarm();
         Assert.Contains("Ad interval stopped: interval", Output(() => Run("click BackToMenu\nframes 1")));
@@ -134,7 +134,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F12_ControlTypeIsSavedAndReadBack()
+    public void ControlTypeIsSavedAndReadBack()
     {
         NewFarm();
         Assert.Equal(CT.Arrows, GM.controlType);
@@ -146,7 +146,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F21_TextStyleTakesTheBaseStyle()
+    public void TextStyleTakesTheBaseStyle()
     {
         Runtime.Start(1);
         var text = Find<Text>("StyledText");
@@ -161,7 +161,7 @@ public class MenuAndSaveTests : Game
     }
 
     [Fact]
-    public void F23_NoMoneyWindowSoundsAndAds()
+    public void NoMoneyWindowSoundsAndAds()
     {
         NewFarm();
         GM.money = 0;

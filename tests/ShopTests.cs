@@ -27,7 +27,7 @@ public class ShopTests : Game
         : GM.ImageForShopButton.sprite.name + (GM.TotalCost_GO.activeSelf ? " " + GM.TotalCost_txt.text : "");
 
     [Fact]
-    public void F6_BuysFuelSeedsWaterAndFertilizer()
+    public void BuysFuelSeedsWaterAndFertilizer()
     {
         NewFarm();
         GM.WIMCP.Fuel = 50;
@@ -51,7 +51,7 @@ public class ShopTests : Game
     }
 
     [Fact]
-    public void F7_BuyButtonShowsIconAndTotalCost()
+    public void BuyButtonShowsIconAndTotalCost()
     {
         NewFarm();
         Assert.False(GM.GUI_buy_button.activeSelf);
@@ -66,7 +66,7 @@ public class ShopTests : Game
     }
 
     [Fact]
-    public void F15_MarketPricesStartInRangeDriftAndShow()
+    public void MarketPricesStartInRangeDriftAndShow()
     {
         NewFarm();
         foreach (var k in new[] { 0, 1, 2 })

@@ -4,7 +4,7 @@ using Xunit;
 public class TrailerTests : Game
 {
     [Fact]
-    public void F18_TrailerLoadFollowsCharge()
+    public void TrailerLoadFollowsCharge()
     {
         NewFarm();
         var trailer = GM.Instruments.Find(i => i.name == "Trailer24(Clone)");

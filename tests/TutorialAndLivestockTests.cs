@@ -8,7 +8,7 @@ public class TutorialAndLivestockTests : Game
     static bool NoMoney => Find<NoMoneyWindow>("NoMoneyWindow").panel.activeSelf;
 
     [Fact]
-    public void F13_BuysVehiclesAndInstrumentsFromShopTabs()
+    public void BuysVehiclesAndInstrumentsFromShopTabs()
     {
         NewFarm();
         Run("click ShopTab1\nclick BuyVehicle6");
@@ -55,7 +55,7 @@ public class TutorialAndLivestockTests : Game
     }
 
     [Fact]
-    public void F14_BuysAnimalsThatProduceFromTheirFeeder()
+    public void BuysAnimalsThatProduceFromTheirFeeder()
     {
         NewFarm();
         Run("click BuyAnimal3\nclick AnimalHintOk\nclick BuyAnimal3");
@@ -118,7 +118,7 @@ public class TutorialAndLivestockTests : Game
     }
 
     [Fact]
-    public void F16_TutorialStepsInOrder()
+    public void TutorialStepsInOrder()
     {
         NewFarm();
         var tm = Find<TutorialManager>("GameManager");
